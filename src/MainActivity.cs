@@ -2,9 +2,7 @@ using Android.App;
 using Android.OS;
 using Android.Widget;
 using Android.Views;
-using Android.Graphics;
 using Android.Content;
-using Android.Runtime;
 
 using Microsoft.Xna.Framework;
 using Android.Content.PM;
