@@ -253,6 +253,7 @@ namespace Sakuru.Scenes {
                 menu.NormalImage = new CCSprite("button/audio_on_button");
                 CCSimpleAudioEngine.SharedEngine.PlayBackgroundMusic("bgm/game", true);
                 CCSimpleAudioEngine.SharedEngine.EffectsVolume = 1f;
+                CCSimpleAudioEngine.SharedEngine.BackgroundMusicVolume = 1f;
             }
 
             // save settings

@@ -228,20 +228,21 @@ namespace Sakuru.Tests
         {
             Save(s => s.TutorialPlayed = true);
             var device = Launch();
+            device.Tap(56, 114);
             StartGame(device);
             var audio = CCSimpleAudioEngine.SharedEngine;
             device.Tap(584, 927);
             device.Wait(0.6);
 
             device.Tap(320, 480);
+            Assert.Contains("button/audio_on_button (320, 480)", device.Screen());
+            Assert.Equal((MusicState.Playing, 1f, 1f), (audio.BackgroundMusicState, audio.EffectsVolume, audio.BackgroundMusicVolume));
+            Assert.True(new AppSettings().IsAudioEnabled);
+
+            device.Tap(320, 480);
             Assert.Contains("button/audio_off_button (320, 480)", device.Screen());
             Assert.Equal((MusicState.Stopped, 0f), (audio.BackgroundMusicState, audio.EffectsVolume));
             Assert.False(new AppSettings().IsAudioEnabled);
-
-            device.Tap(320, 480);
-            Assert.Contains("button/audio_on_button (320, 480)", device.Screen());
-            Assert.Equal((MusicState.Playing, 1f), (audio.BackgroundMusicState, audio.EffectsVolume));
-            Assert.True(new AppSettings().IsAudioEnabled);
         }
 
         [Fact]
@@ -264,8 +265,9 @@ namespace Sakuru.Tests
         [Fact]
         public void HomePausesTheDirectorAndMusicAndReturnRebuildsTheBestScore()
         {
-            Save(s => s.BestScore = 8);
+            Save(s => { s.BestScore = 8; s.IsAudioEnabled = false; });
             var device = Launch();
+            device.Tap(56, 114);
             StartGame(device);
             device.Back();
             device.Wait(0.1);
