@@ -80,6 +80,8 @@ namespace Sakuru.Tests
             var game = StartGame(device);
             Assert.Equal("tap these guys", game.TutorialTitle.Text);
 
+            device.Tap(320, 480);
+            Assert.False(game.DidPlayerTapFirstDot);
             device.Wait(1.5);
             device.Tap(320, 480);
             device.Wait(1.1);
@@ -293,7 +295,7 @@ namespace Sakuru.Tests
             device = Launch();
             Assert.Contains("button/audio_off_button", device.Screen());
             Assert.Contains("\"17\" size 64", device.Screen());
-            Assert.Equal(MusicState.Stopped, CCSimpleAudioEngine.SharedEngine.BackgroundMusicState);
+            Assert.Equal((MusicState.Stopped, 0f), (CCSimpleAudioEngine.SharedEngine.BackgroundMusicState, CCSimpleAudioEngine.SharedEngine.EffectsVolume));
             Assert.Equal(2, new AppSettings().RateCounter);
 
             var game = StartGame(device);
