@@ -50,17 +50,23 @@ namespace Sakuru.Tests
             return Running<GameScene>();
         }
 
-        /// <summary>Plays with no taps until a live dot on screen matches, and returns it.</summary>
-        protected static Dot WaitForDot(Device device, GameScene game, System.Func<Dot, bool> match)
+        /// <summary>Plays with no taps, a game tick at a time, until done, for 100 s at most.</summary>
+        protected static void WaitUntil(Device device, System.Func<bool> done)
         {
-            for (var tick = 0; tick < 3000; tick++)
+            for (var tick = 0; !done(); tick++)
             {
-                var dot = game.Dots.FirstOrDefault(d => d.IsAlive && OnScreen(d) && match(d) && !game.Dots.Any(o => o != d && o.IsAlive && Overlaps(o, d)));
-                if (dot != null)
-                    return dot;
+                if (tick == 3000)
+                    throw new Xunit.Sdk.XunitException("waited 100 s in vain");
                 device.Wait(1.0 / 30);
             }
-            throw new Xunit.Sdk.XunitException("no such dot came");
+        }
+
+        /// <summary>Waits for a live dot on screen, clear of the others, that matches.</summary>
+        protected static Dot WaitForDot(Device device, GameScene game, System.Func<Dot, bool> match)
+        {
+            Dot found = null;
+            WaitUntil(device, () => (found = game.Dots.FirstOrDefault(d => d.IsAlive && OnScreen(d) && match(d) && !game.Dots.Any(o => o != d && o.IsAlive && Overlaps(o, d)))) != null);
+            return found;
         }
 
         static bool OnScreen(Dot dot)

@@ -80,7 +80,7 @@ namespace Sakuru.Tests
             var game = StartGame(device);
             Assert.Equal("tap these guys", game.TutorialTitle.Text);
 
-            device.Tap(320, 480);
+            device.Tap(320, game.TutorialFirstDot.Position.Y);
             Assert.False(game.DidPlayerTapFirstDot);
             device.Wait(1.5);
             device.Tap(320, 480);
@@ -155,17 +155,14 @@ namespace Sakuru.Tests
             Assert.Equal(new CCPoint(320, 480), timer.Position);
             var value = timer.Value;
 
-            while (timer.IdleTimer > 34)
-                device.Wait(1.0 / 30);
+            WaitUntil(device, () => timer.IdleTimer <= 34);
             Assert.Equal((255, 255, 0), (timer.Color.R, timer.Color.G, timer.Color.B));
-            while (timer.IdleTimer > 4)
-                device.Wait(1.0 / 30);
+            WaitUntil(device, () => timer.IdleTimer <= 4);
             Assert.Equal((255, 0, 0), (timer.Color.R, timer.Color.G, timer.Color.B));
             Assert.Equal(value + 15, timer.Value);
             Assert.True(timer.Scale > 1);
 
-            while (timer.Type == DotType.Timer)
-                device.Wait(1.0 / 30);
+            WaitUntil(device, () => timer.Type != DotType.Timer);
             var fragments = game.Dots.Where(d => d.IsAlive).ToList();
             Assert.Equal(17, fragments.Count);
             Assert.All(fragments, d => Assert.Equal(DotType.FromExplosive, d.Type));
@@ -204,14 +201,19 @@ namespace Sakuru.Tests
             var game = StartGame(device);
             WaitForDot(device, game, d => d.Type != DotType.Idle && d.Type != DotType.Timer);
 
+            game.Multiplier = 3;
+            game.ScoreToIncreaseMultiplier = 5;
+            game.DecreaseMultiplierTimer = 0;
             device.Tap(584, 927);
             device.Wait(0.6);
+            device.Tap(5, 5);
             var screen = device.Screen();
             foreach (var item in new[] { "button/pause (320, 715.5) scale 3", "button/audio_on_button (320, 480)", "button/continue_button (320, 317)", "button/quit_button (320, 202.9)" })
                 Assert.Contains(item, screen);
             var positions = game.Dots.Select(d => d.Position).ToList();
             device.Wait(1);
             Assert.Equal(positions, game.Dots.Select(d => d.Position));
+            Assert.Equal((3, 5), (game.Multiplier, game.ScoreToIncreaseMultiplier));
 
             device.Tap(320, 317);
             device.Wait(0.6);
