@@ -37,49 +37,43 @@ namespace Cocos2D
         }
     }
 
-    public class CCMoveTo : CCAction
+    public class CCMoveBy : CCAction
     {
-        readonly CCPoint end;
+        protected CCPoint Delta;
         CCPoint start;
 
-        public CCMoveTo(float duration, CCPoint position)
+        public CCMoveBy(float duration, CCPoint position)
         {
             Duration = duration;
+            Delta = position;
+        }
+
+        protected internal override void StartWithTarget(CCNode target)
+        {
+            base.StartWithTarget(target);
+            start = target.Position;
+        }
+
+        protected override void Update(float t)
+        {
+            Target.Position = new CCPoint(start.X + Delta.X * t, start.Y + Delta.Y * t);
+        }
+    }
+
+    /// <summary>A move by whatever separates the node, when it starts, from the position.</summary>
+    public class CCMoveTo : CCMoveBy
+    {
+        readonly CCPoint end;
+
+        public CCMoveTo(float duration, CCPoint position) : base(duration, position)
+        {
             end = position;
         }
 
         protected internal override void StartWithTarget(CCNode target)
         {
             base.StartWithTarget(target);
-            start = target.Position;
-        }
-
-        protected override void Update(float t)
-        {
-            Target.Position = new CCPoint(Lerp(start.X, end.X, t), Lerp(start.Y, end.Y, t));
-        }
-    }
-
-    public class CCMoveBy : CCAction
-    {
-        readonly CCPoint delta;
-        CCPoint start;
-
-        public CCMoveBy(float duration, CCPoint position)
-        {
-            Duration = duration;
-            delta = position;
-        }
-
-        protected internal override void StartWithTarget(CCNode target)
-        {
-            base.StartWithTarget(target);
-            start = target.Position;
-        }
-
-        protected override void Update(float t)
-        {
-            Target.Position = new CCPoint(start.X + delta.X * t, start.Y + delta.Y * t);
+            Delta = new CCPoint(end.X - target.Position.X, end.Y - target.Position.Y);
         }
     }
 

@@ -39,21 +39,22 @@ namespace Sakuru.Tests
             Assert.Equal(788.85f, Running<MainMenuScene>().Monster.Position.Y, 1);
         }
 
+        /// <summary>Taps the audio button and checks its image, the sound and the saved choice.</summary>
+        static void TapAudio(Stubs.Device device, float x, float y, bool on, float musicVolume)
+        {
+            var audio = CCSimpleAudioEngine.SharedEngine;
+            device.Tap(x, y);
+            Assert.Contains(System.FormattableString.Invariant($"button/audio_{(on ? "on" : "off")}_button ({x}, {y})"), device.Screen());
+            Assert.Equal((on ? MusicState.Playing : MusicState.Stopped, on ? 1f : 0f, musicVolume), (audio.BackgroundMusicState, audio.EffectsVolume, audio.BackgroundMusicVolume));
+            Assert.Equal(on, new AppSettings().IsAudioEnabled);
+        }
+
         [Fact]
         public void AudioButtonOnTheMainMenuTurnsSoundOffAndOnAndSavesIt()
         {
             var device = Launch();
-            var audio = CCSimpleAudioEngine.SharedEngine;
-
-            device.Tap(56, 114);
-            Assert.Contains("button/audio_off_button (56, 114.1)", device.Screen());
-            Assert.Equal((MusicState.Stopped, 0f, 0f), (audio.BackgroundMusicState, audio.EffectsVolume, audio.BackgroundMusicVolume));
-            Assert.False(new AppSettings().IsAudioEnabled);
-
-            device.Tap(56, 114);
-            Assert.Contains("button/audio_on_button (56, 114.1)", device.Screen());
-            Assert.Equal((MusicState.Playing, 1f, 1f), (audio.BackgroundMusicState, audio.EffectsVolume, audio.BackgroundMusicVolume));
-            Assert.True(new AppSettings().IsAudioEnabled);
+            TapAudio(device, 56, 114.1f, false, 0);
+            TapAudio(device, 56, 114.1f, true, 1);
         }
 
         [Fact]
@@ -234,19 +235,11 @@ namespace Sakuru.Tests
             var device = Launch();
             device.Tap(56, 114);
             StartGame(device);
-            var audio = CCSimpleAudioEngine.SharedEngine;
             device.Tap(584, 927);
             device.Wait(0.6);
 
-            device.Tap(320, 480);
-            Assert.Contains("button/audio_on_button (320, 480)", device.Screen());
-            Assert.Equal((MusicState.Playing, 1f, 1f), (audio.BackgroundMusicState, audio.EffectsVolume, audio.BackgroundMusicVolume));
-            Assert.True(new AppSettings().IsAudioEnabled);
-
-            device.Tap(320, 480);
-            Assert.Contains("button/audio_off_button (320, 480)", device.Screen());
-            Assert.Equal((MusicState.Stopped, 0f), (audio.BackgroundMusicState, audio.EffectsVolume));
-            Assert.False(new AppSettings().IsAudioEnabled);
+            TapAudio(device, 320, 480, true, 1);
+            TapAudio(device, 320, 480, false, 1);
         }
 
         [Fact]
