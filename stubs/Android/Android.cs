@@ -137,12 +137,10 @@ namespace Android.Views
 
     public class View
     {
-        public Context Context { get; }
         public StatusBarVisibility SystemUiVisibility { get; set; }
 
         public View(Context context)
         {
-            Context = context;
         }
     }
 

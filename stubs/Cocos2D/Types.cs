@@ -94,7 +94,6 @@ namespace Cocos2D
 
     public enum CCTouchMode
     {
-        AllAtOnce,
         OneByOne
     }
 
