@@ -99,6 +99,7 @@ namespace Sakuru.Tests
             KillAll(game);
             game.SpawnCounter = 10;
             game.SpawnDotTimer = 0;
+            // With this seed the batch's last roll would grow the counter to 11.
             Sakuru.Random = new Random(1);
             game.UpdateDots();
             Assert.Equal(11, game.Dots.Count(d => d.IsAlive));
