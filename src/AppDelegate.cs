@@ -70,8 +70,9 @@ namespace Sakuru
             // finished, so they are loaded here on demand.
             if (_settings == null)
                 _settings = new AppSettings ();
-            // Read again, since the audio choice may have changed after launch.
-            _settings.LoadSettings ();
+            else
+                // Read again, since the audio choice may have changed after launch.
+                _settings.LoadSettings ();
 
             // Music is only paused when audio is enabled; with audio off there is nothing playing
             // to pause.
@@ -90,7 +91,8 @@ namespace Sakuru
             // before launch has set the settings.
             if (_settings == null)
                 _settings = new AppSettings ();
-            _settings.LoadSettings ();
+            else
+                _settings.LoadSettings ();
 
             if (_settings.IsAudioEnabled)
                 CCSimpleAudioEngine.SharedEngine.ResumeBackgroundMusic ();
