@@ -18,6 +18,7 @@ namespace Stubs
     {
         Activity activity;
         bool inForeground;
+        int backFrames;
 
         /// <summary>
         /// A cold start of the app in the assembly: a fresh process, so the director, the audio
@@ -42,7 +43,11 @@ namespace Stubs
             var game = (activity as AndroidGameActivity)?.Game;
             var frames = (int)Math.Round(seconds / CCDirector.SharedDirector.AnimationInterval);
             for (var i = 0; i < frames; i++)
+            {
                 game?.Tick();
+                if (backFrames > 0 && --backFrames == 0)
+                    GamePad.Back = false;
+            }
         }
 
         /// <summary>A tap at x, y in the game's coordinates (y up), taken at once.</summary>
@@ -52,10 +57,13 @@ namespace Stubs
                 CCDirector.SharedDirector.Tap(new CCPoint(x, CCDrawManager.DesignResolutionSize.Height - y));
         }
 
+        /// <summary>The back key, held down as a finger does for the first 0.1 s of the waits that follow.</summary>
         public void Back()
         {
-            if (inForeground)
-                GamePad.Back = true;
+            if (!inForeground)
+                return;
+            GamePad.Back = true;
+            backFrames = (int)Math.Round(0.1 / CCDirector.SharedDirector.AnimationInterval);
         }
 
         public void Home()

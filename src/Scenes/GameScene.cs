@@ -35,6 +35,7 @@ namespace Sakuru.Scenes {
 
         public bool IsGamePaused;
         public bool IsGameOver;
+        public GamePadState PreviousGamePadState;
 
         public CCSprite GameOverDialog;
         public CCMenu AudioMenu;
@@ -268,13 +269,14 @@ namespace Sakuru.Scenes {
             GamePadState gamePadState = GamePad.GetState(PlayerIndex.One);
 
             // update back key
-            if (gamePadState.Buttons.Back == ButtonState.Pressed) {
+            if (gamePadState.Buttons.Back == ButtonState.Pressed && PreviousGamePadState.Buttons.Back == ButtonState.Released) {
                 if (IsGamePaused) {
                     ResumeGame();
                 } else {
                     CCDirector.SharedDirector.ReplaceScene(MainMenuScene.Scene());
                 }
             }
+            PreviousGamePadState = gamePadState;
 
             if (IsGamePaused) {
                 return;

@@ -202,14 +202,12 @@ namespace Microsoft.Xna.Framework.Input
 
     public static class GamePad
     {
-        /// <summary>Set by the back key and cleared by the read that reports it.</summary>
+        /// <summary>True while the back key is held down.</summary>
         internal static bool Back;
 
         public static GamePadState GetState(PlayerIndex playerIndex)
         {
-            var state = new GamePadState { Buttons = new GamePadButtons { Back = Back ? ButtonState.Pressed : ButtonState.Released } };
-            Back = false;
-            return state;
+            return new GamePadState { Buttons = new GamePadButtons { Back = Back ? ButtonState.Pressed : ButtonState.Released } };
         }
     }
 }

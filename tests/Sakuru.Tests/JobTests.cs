@@ -250,7 +250,7 @@ namespace Sakuru.Tests
             var game = StartGame(device);
             device.Tap(584, 927);
             device.Back();
-            device.Wait(0.1);
+            device.Wait(0.5);
             Assert.False(game.IsGamePaused);
             Running<GameScene>();
 
