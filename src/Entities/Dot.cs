@@ -181,6 +181,7 @@ namespace Sakuru.Entities
             // The +5 makes the minimum speed 5, since every reset draws a rate of 0 to 4.
             RateOfMovement += 5;
             TurnAround = false;
+            CurrentAngle = 0;
             Exploded = false;
             // Three of ten outcomes, 30 percent, mark the dot as a future bomb.
             var bombRand = Sakuru.Random.Next(10);
@@ -360,7 +361,7 @@ namespace Sakuru.Entities
             }
             if (TurnAround)
                 Position = new CCPoint(Position.X + RateOfMovement, Position.Y);
-            if (Position.X > 1120.0f)
+            if (TurnAround && Position.X > 1120.0f)
             {
                 IsAlive = false;
             }

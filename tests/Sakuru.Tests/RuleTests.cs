@@ -186,6 +186,13 @@ namespace Sakuru.Tests
             dot.UpdateDot();
             Assert.Equal(0, dot.Position.X, 3);
             Assert.Equal(100, dot.Position.Y, 3);
+
+            while (dot.IsAlive)
+                dot.UpdateDot();
+            while (dot.Type != DotType.SwingMidLeft)
+                dot.ResetDot();
+            dot.UpdateDot();
+            Assert.True(dot.IsAlive);
         }
 
         [Fact]
