@@ -128,24 +128,24 @@ namespace Sakuru.Scenes {
             GameOverDialog = new CCSprite("sprite/gameover");
 
             // position elements
-			background.Position = new CCPoint(Sakuru.GameWidth / 2, (float)586.8);
+			background.Position = new CCPoint(Sakuru.GameWidth / 2, 586.8f);
 
 			// HUD items start 163 above the top edge and slide in through the actions run at the
 			// end of the constructor.
-			GameHud.Position = new CCPoint(Sakuru.GameWidth / 2 - (float)28, Sakuru.GameHeight + 163);
-			MainMenu.Position = new CCPoint(Sakuru.GameWidth - (float)56, Sakuru.GameHeight + 163);
-			GameScore.Position = new CCPoint((float)56, Sakuru.GameHeight + 163);
+			GameHud.Position = new CCPoint(Sakuru.GameWidth / 2 - 28, Sakuru.GameHeight + 163);
+			MainMenu.Position = new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight + 163);
+			GameScore.Position = new CCPoint(56, Sakuru.GameHeight + 163);
 			GameMultiplier.Position = new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight + 163);
 
 			// Pause and game-over buttons park off screen, left or right, and only slide to the
 			// centre when shown.
-			ContinueMenu.Position = new CCPoint((float)-140, Sakuru.GameHeight / 2 - (float)163);
-			TryAgainMenu.Position = new CCPoint((float)-140, Sakuru.GameHeight / 2 - (float)163);
-			QuitMenu.Position = new CCPoint(Sakuru.GameWidth + (float)140, Sakuru.GameHeight / 2 - (float)277.1);
+			ContinueMenu.Position = new CCPoint(-140, Sakuru.GameHeight / 2 - 163);
+			TryAgainMenu.Position = new CCPoint(-140, Sakuru.GameHeight / 2 - 163);
+			QuitMenu.Position = new CCPoint(Sakuru.GameWidth + 140, Sakuru.GameHeight / 2 - 277.1f);
 
 			GameOverDialog.Position = new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight + 326);
 
-			AudioMenu.Position = new CCPoint(Sakuru.GameWidth + (float)140, Sakuru.GameHeight / 2);
+			AudioMenu.Position = new CCPoint(Sakuru.GameWidth + 140, Sakuru.GameHeight / 2);
 
 			AddChild(background, 0);
 
@@ -180,14 +180,14 @@ namespace Sakuru.Scenes {
             IsGameOver = false;
 
             // run actions
-            GameHud.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2 - (float)28, Sakuru.GameHeight - (float)32.6)));
-			MainMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth - (float)56, Sakuru.GameHeight - (float)32.6)));
-			GameScore.RunAction(new CCMoveTo((float)0.5, new CCPoint((float)56, Sakuru.GameHeight - (float)32.6)));
-			GameMultiplier.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - (float)32.6)));
+            GameHud.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2 - 28, Sakuru.GameHeight - 32.6f)));
+			MainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight - 32.6f)));
+			GameScore.RunAction(new CCMoveTo(0.5f, new CCPoint(56, Sakuru.GameHeight - 32.6f)));
+			GameMultiplier.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 32.6f)));
 			 
 			// Every timer in this class counts these 1/30 s ticks, not seconds, so a timer of 100
 			// lasts about 3.4 s.
-			Schedule(UpdateGame, (float)1 / 30);
+			Schedule(UpdateGame, 1f / 30);
 
             // During the tutorial, UpdateGame drives only the three tutorial dots, so normal
             // spawning and scoring wait until it is finished.
@@ -211,11 +211,11 @@ namespace Sakuru.Scenes {
             CCMenuItemImage menuPause = (CCMenuItemImage)MainMenu.Children[0];
             menuPause.RunAction(new CCScaleTo(0.5f, 1f));
 
-			MainMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth - (float)56, Sakuru.GameHeight - (float)32.6)));
-			AudioMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth + (float)140, AudioMenu.Position.Y)));
+			MainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight - 32.6f)));
+			AudioMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth + 140, AudioMenu.Position.Y)));
 
-			ContinueMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint((float)-140, ContinueMenu.Position.Y)));
-			QuitMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth + (float)140, QuitMenu.Position.Y)));
+			ContinueMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(-140, ContinueMenu.Position.Y)));
+			QuitMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth + 140, QuitMenu.Position.Y)));
 		}
 
         private void PauseGameItemPressed(object obj) {
@@ -225,16 +225,16 @@ namespace Sakuru.Scenes {
         }
 
         private void TryAgainGameItemPressed(object obj) {
-            TryAgainMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint((float)-140, TryAgainMenu.Position.Y)));
-			QuitMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth + (float)140, QuitMenu.Position.Y)));
-			GameOverDialog.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight + 326)));
+            TryAgainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(-140, TryAgainMenu.Position.Y)));
+			QuitMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth + 140, QuitMenu.Position.Y)));
+			GameOverDialog.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight + 326)));
 			
 			// This shrinks the enlarged score back to 24 while the screen slides away. The new
 			// scene is built 1.5 s later so the animations can finish.
 			DecreaseFontSize = true;
 
-			GameScore.RunAction(new CCMoveTo((float)0.5, new CCPoint((float)56, Sakuru.GameHeight - (float)32.6)));
-			ScheduleOnce(MakeTransition, (float)1.5);
+			GameScore.RunAction(new CCMoveTo(0.5f, new CCPoint(56, Sakuru.GameHeight - 32.6f)));
+			ScheduleOnce(MakeTransition, 1.5f);
         }
 
         /// <summary>
@@ -520,9 +520,9 @@ namespace Sakuru.Scenes {
 
             for (int i = 0; i < 12; i++) {
                 CCSprite sprite = new CCSprite($"sprite/multiplier_circle_{i + 1}");
-                sprite.Scale = (float)0.45;
+                sprite.Scale = 0.45f;
                 sprite.Visible = false;
-                sprite.Position = new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - (float)32);
+                sprite.Position = new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 32);
 
                 MultiplierCircles.Add(sprite);
                 AddChild(sprite, 6);
@@ -545,11 +545,11 @@ namespace Sakuru.Scenes {
         public void GameOver() {
             IsGameOver = true;
 
-            MainMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth - (float)56, Sakuru.GameHeight + 163)));
-			TryAgainMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, TryAgainMenu.Position.Y)));
-			QuitMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, QuitMenu.Position.Y)));
-			GameOverDialog.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 163)));
-			GameScore.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 326)));
+            MainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight + 163)));
+			TryAgainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, TryAgainMenu.Position.Y)));
+			QuitMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, QuitMenu.Position.Y)));
+			GameOverDialog.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 163)));
+			GameScore.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 326)));
 			IncreaseFontSize = true;
 
 			int bestScore = Settings.BestScore;
@@ -723,13 +723,13 @@ namespace Sakuru.Scenes {
 
             // Pausing moves the pause button, enlarged, to the centre and brings in the audio,
             // continue and quit buttons. ResumeGame undoes each of these moves.
-            MainMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - (float)244.5)));
+            MainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 244.5f)));
             IsGamePaused = true;
 
-            AudioMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, AudioMenu.Position.Y)));
+            AudioMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, AudioMenu.Position.Y)));
 
-            ContinueMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, ContinueMenu.Position.Y)));
-			QuitMenu.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, QuitMenu.Position.Y)));
+            ContinueMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, ContinueMenu.Position.Y)));
+			QuitMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, QuitMenu.Position.Y)));
         }
 
         /// <summary>
@@ -745,9 +745,9 @@ namespace Sakuru.Scenes {
             TutorialThirdDot = new Dot();
 
             // Each tutorial dot is set up with a different size.
-            TutorialFirstDot.ResetTutorialDot((float)0.375);
-            TutorialSecondDot.ResetTutorialDot((float)0.25);
-            TutorialThirdDot.ResetTutorialDot((float)0.5);
+            TutorialFirstDot.ResetTutorialDot(0.375f);
+            TutorialSecondDot.ResetTutorialDot(0.25f);
+            TutorialThirdDot.ResetTutorialDot(0.5f);
 
             TutorialTitle.Position = new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight + 163);
             TutorialTip.Position = new CCPoint(Sakuru.GameWidth / 2, -163);
@@ -759,8 +759,8 @@ namespace Sakuru.Scenes {
             TutorialSecondDot.Position = new CCPoint(-140, Sakuru.GameHeight / 2);
             TutorialThirdDot.Position = new CCPoint(Sakuru.GameWidth + 140, Sakuru.GameHeight / 2);
 
-            TutorialTitle.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight / 2 + 163)));
-            TutorialTip.RunAction(new CCMoveTo((float)0.5, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight / 2 - 163)));
+            TutorialTitle.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight / 2 + 163)));
+            TutorialTip.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight / 2 - 163)));
 
             TutorialFirstDot.RunAction(new CCMoveTo(1, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight / 2)));
 
