@@ -390,8 +390,7 @@ namespace Sakuru.Entities
         /// </summary>
         public void UpdateSwingLeftDot()
         {
-            var anglePerSecond = 0.01f * RateOfMovement;
-            CurrentAngle += anglePerSecond;
+            CurrentAngle += 0.01f * RateOfMovement;
             // Position is the centre plus the radius along the angle. Radius is 100..199, so the
             // arc stays near its corner or edge anchor.
             Position = CcpAdd(CcpMult(CCPoint.ForAngle(CurrentAngle), Radius), CircleCenter);
@@ -405,8 +404,7 @@ namespace Sakuru.Entities
 
         public void UpdateSwingRightDot()
         {
-            var anglePerSecond = 0.01f * RateOfMovement;
-            CurrentAngle -= anglePerSecond;
+            CurrentAngle -= 0.01f * RateOfMovement;
             Position = CcpAdd(CcpMult(CCPoint.ForAngle(CurrentAngle), Radius), CircleCenter);
             Rotation = CurrentAngle * 180.0f / (float)Math.PI;
             if (CurrentAngle < -32.6f)

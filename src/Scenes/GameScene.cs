@@ -552,11 +552,9 @@ namespace Sakuru.Scenes {
 			GameScore.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 326)));
 			IncreaseFontSize = true;
 
-			int bestScore = Settings.BestScore;
-
 			// The best score is written only when it is beaten, which avoids a save on every game
 			// over.
-			if (Score > bestScore) {
+			if (Score > Settings.BestScore) {
                 Settings.BestScore = Score;
 
                 Settings.SaveSettings();
