@@ -15,14 +15,12 @@ namespace Sakuru
         public AppDelegate(Game game, GraphicsDeviceManager graphics)
             : base(game, graphics)
         {
-            {
-                s_pSharedApplication = this;
-                // Background and foreground audio are handled by the overrides below rather than
-                // automatically.
-                HandleMediaStateAutomatically = false;
-                CCDrawManager.InitializeDisplay(game, graphics, DisplayOrientation.Portrait);
-                graphics.PreferMultiSampling = true;
-            }
+            s_pSharedApplication = this;
+            // Background and foreground audio are handled by the overrides below rather than
+            // automatically.
+            HandleMediaStateAutomatically = false;
+            CCDrawManager.InitializeDisplay(game, graphics, DisplayOrientation.Portrait);
+            graphics.PreferMultiSampling = true;
         }
 
         public override bool ApplicationDidFinishLaunching()
