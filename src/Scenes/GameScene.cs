@@ -13,7 +13,7 @@ namespace Sakuru.Scenes {
     public class GameScene : CCLayer {
         #region constructor
         public CCSprite GameHud;
-        public CCMenu MainMenu;
+        public CCMenu PauseMenu;
 
         public CCLabelTTF GameScore;
         public int Score;
@@ -97,32 +97,32 @@ namespace Sakuru.Scenes {
 
             GameMultiplier = new CCLabelTTF("X 1", "MarkerFelt", 18);
 
-            CCMenuItemImage mainMenu = new CCMenuItemImage("button/pause", "button/pause", PauseGameItemPressed);
-            MainMenu = new CCMenu(mainMenu);
+            CCMenuItemImage pauseItem = new CCMenuItemImage("button/pause", "button/pause", PauseGameItemPressed);
+            PauseMenu = new CCMenu(pauseItem);
 
             // add continue game menu
-            CCMenuItemImage continueMenu = new CCMenuItemImage("button/continue_button", "button/continue_button", ContinueGameItemPressed);
-            ContinueMenu = new CCMenu(continueMenu);
+            CCMenuItemImage continueItem = new CCMenuItemImage("button/continue_button", "button/continue_button", ContinueGameItemPressed);
+            ContinueMenu = new CCMenu(continueItem);
 
             // add quit game menu
-            CCMenuItemImage quitMenu = new CCMenuItemImage("button/quit_button", "button/quit_button", QuitGameItemPressed);
-            QuitMenu = new CCMenu(quitMenu);
+            CCMenuItemImage quitItem = new CCMenuItemImage("button/quit_button", "button/quit_button", QuitGameItemPressed);
+            QuitMenu = new CCMenu(quitItem);
 
             // add try again menu
-            CCMenuItemImage tryAgainMenu = new CCMenuItemImage("button/tryagain_button", "button/tryagain_button", TryAgainGameItemPressed);
-            TryAgainMenu = new CCMenu(tryAgainMenu);
+            CCMenuItemImage tryAgainItem = new CCMenuItemImage("button/tryagain_button", "button/tryagain_button", TryAgainGameItemPressed);
+            TryAgainMenu = new CCMenu(tryAgainItem);
 
             // add audio menu
-            CCMenuItemImage audioMenu = new CCMenuItemImage("button/audio_on_button", "button/audio_on_button", AudioItemPressed);
+            CCMenuItemImage audioItem = new CCMenuItemImage("button/audio_on_button", "button/audio_on_button", AudioItemPressed);
 
             IsAudioEnabled = Settings.IsAudioEnabled;
             TutorialPlayed = Settings.TutorialPlayed;
 
             if (!IsAudioEnabled) {
-                audioMenu.NormalImage = new CCSprite("button/audio_off_button");
+                audioItem.NormalImage = new CCSprite("button/audio_off_button");
             }
 
-            AudioMenu = new CCMenu(audioMenu);
+            AudioMenu = new CCMenu(audioItem);
             
             // add gameover dialog
             GameOverDialog = new CCSprite("sprite/gameover");
@@ -133,7 +133,7 @@ namespace Sakuru.Scenes {
 			// HUD items start 163 above the top edge and slide in through the actions run at the
 			// end of the constructor.
 			GameHud.Position = new CCPoint(Sakuru.GameWidth / 2 - 28, Sakuru.GameHeight + 163);
-			MainMenu.Position = new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight + 163);
+			PauseMenu.Position = new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight + 163);
 			GameScore.Position = new CCPoint(56, Sakuru.GameHeight + 163);
 			GameMultiplier.Position = new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight + 163);
 
@@ -150,7 +150,7 @@ namespace Sakuru.Scenes {
 			AddChild(background, 0);
 
 			AddChild(GameHud, 2);
-			AddChild(MainMenu, 2);
+			AddChild(PauseMenu, 2);
 			AddChild(GameScore, 2);
 			AddChild(GameMultiplier, 2);
 
@@ -181,7 +181,7 @@ namespace Sakuru.Scenes {
 
             // run actions
             GameHud.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2 - 28, Sakuru.GameHeight - 32.6f)));
-			MainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight - 32.6f)));
+			PauseMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight - 32.6f)));
 			GameScore.RunAction(new CCMoveTo(0.5f, new CCPoint(56, Sakuru.GameHeight - 32.6f)));
 			GameMultiplier.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 32.6f)));
 			 
@@ -208,10 +208,10 @@ namespace Sakuru.Scenes {
             IsGamePaused = false;
 
             // Child 0 is the pause item. Pausing scales it to 3, and this scales it back to 1.
-            CCMenuItemImage menuPause = (CCMenuItemImage)MainMenu.Children[0];
+            CCMenuItemImage menuPause = (CCMenuItemImage)PauseMenu.Children[0];
             menuPause.RunAction(new CCScaleTo(0.5f, 1f));
 
-			MainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight - 32.6f)));
+			PauseMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight - 32.6f)));
 			AudioMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth + 140, AudioMenu.Position.Y)));
 
 			ContinueMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(-140, ContinueMenu.Position.Y)));
@@ -241,17 +241,17 @@ namespace Sakuru.Scenes {
         /// The choice is saved right away, so the audio state outlasts this scene.
         /// </summary>
         private void AudioItemPressed(object menuItem) {
-            CCMenuItemImage menu = (CCMenuItemImage)menuItem;
+            CCMenuItemImage audioButton = (CCMenuItemImage)menuItem;
 
             if (IsAudioEnabled) {
                 IsAudioEnabled = false;
-                menu.NormalImage = new CCSprite("button/audio_off_button");
+                audioButton.NormalImage = new CCSprite("button/audio_off_button");
                 CCSimpleAudioEngine.SharedEngine.StopBackgroundMusic();
                 CCSimpleAudioEngine.SharedEngine.EffectsVolume = 0f;
             }
             else {
                 IsAudioEnabled = true;
-                menu.NormalImage = new CCSprite("button/audio_on_button");
+                audioButton.NormalImage = new CCSprite("button/audio_on_button");
                 CCSimpleAudioEngine.SharedEngine.PlayBackgroundMusic("bgm/game", true);
                 CCSimpleAudioEngine.SharedEngine.EffectsVolume = 1f;
                 CCSimpleAudioEngine.SharedEngine.BackgroundMusicVolume = 1f;
@@ -545,7 +545,7 @@ namespace Sakuru.Scenes {
         public void GameOver() {
             IsGameOver = true;
 
-            MainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight + 163)));
+            PauseMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth - 56, Sakuru.GameHeight + 163)));
 			TryAgainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, TryAgainMenu.Position.Y)));
 			QuitMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, QuitMenu.Position.Y)));
 			GameOverDialog.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 163)));
@@ -716,12 +716,12 @@ namespace Sakuru.Scenes {
 
         #region helper functions
         public void PauseGame() {
-            CCMenuItemImage menuPause = (CCMenuItemImage)MainMenu.Children[0];
+            CCMenuItemImage menuPause = (CCMenuItemImage)PauseMenu.Children[0];
             menuPause.RunAction(new CCScaleTo(0.5f, 3f));
 
             // Pausing moves the pause button, enlarged, to the centre and brings in the audio,
             // continue and quit buttons. ResumeGame undoes each of these moves.
-            MainMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 244.5f)));
+            PauseMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, Sakuru.GameHeight - 244.5f)));
             IsGamePaused = true;
 
             AudioMenu.RunAction(new CCMoveTo(0.5f, new CCPoint(Sakuru.GameWidth / 2, AudioMenu.Position.Y)));
