@@ -390,7 +390,7 @@ namespace Sakuru.Scenes {
 
             // When any live dot has exploded, every dot is killed. Then 17 dots are re-created in
             // a row across the middle: counter goes from 15 down to -1, so x runs from 476 down to
-            // 28. Every other dot also gets its type randomized.
+            // 28. Every other dot flies up, the rest down.
             if (isAnyExploding) {
                 foreach (var dot in Dots) {
                     dot.KillDot();
@@ -401,9 +401,9 @@ namespace Sakuru.Scenes {
                 foreach (var dot in Dots) {
                     if (!dot.IsAlive && counter >= 0) {
                         counter--;
-                        bool randomizeType = counter % 2 == 0;
+                        bool directionUp = counter % 2 == 0;
 
-                        dot.ResetFromExplosiveDot(randomizeType);
+                        dot.ResetFromExplosiveDot(directionUp);
                         dot.Position = new CCPoint(56 + counter * 28, Sakuru.GameHeight / 2);
                     }
                 }
@@ -783,8 +783,8 @@ namespace Sakuru.Scenes {
         public void CheckForTimerDots(Dot dot) {
             bool hasCollision = false;
 
-            foreach (var temp in Dots) {
-                if (temp.IsAlive && temp != dot && temp.Type == DotType.Timer && dot.Type == DotType.Timer) {
+            foreach (var other in Dots) {
+                if (other.IsAlive && other != dot && other.Type == DotType.Timer && dot.Type == DotType.Timer) {
                     hasCollision = true;
                 }
             }
@@ -801,42 +801,42 @@ namespace Sakuru.Scenes {
         /// </summary>
         private void CheckForDotCollisions(Dot dot) {
             // check for collision with other dots
-            foreach (var temp in Dots) {
-                if (temp != dot && temp.Type != DotType.Timer) {
-                    if (temp.BoundingBox.IntersectsRect(dot.BoundingBox)) {
+            foreach (var other in Dots) {
+                if (other != dot && other.Type != DotType.Timer) {
+                    if (other.BoundingBox.IntersectsRect(dot.BoundingBox)) {
                         int offset = 2;
-                        float tempX = temp.Position.X;
+                        float otherX = other.Position.X;
                         // The nudge can move a dot on both axes, or by +2 and -2 on the same axis
                         // when the spans nest.
-                        float tempMinX = tempX - ((temp.BoundingBox.Size.Width / 2) + 5);
-                        float tempMaxX = tempX + ((temp.BoundingBox.Size.Width / 2) + 5);
+                        float otherMinX = otherX - ((other.BoundingBox.Size.Width / 2) + 5);
+                        float otherMaxX = otherX + ((other.BoundingBox.Size.Width / 2) + 5);
                         float dotMinX = dot.Position.X - ((dot.BoundingBox.Size.Width / 2) + 5);
                         float dotMaxX = dot.Position.X + ((dot.BoundingBox.Size.Width / 2) + 5);
 
                         // collided left -> move left
-                        if (dotMinX >= tempMinX && dotMinX <= tempMaxX) {
-                            temp.Position = new CCPoint(temp.Position.X - offset, temp.Position.Y);
+                        if (dotMinX >= otherMinX && dotMinX <= otherMaxX) {
+                            other.Position = new CCPoint(other.Position.X - offset, other.Position.Y);
                         }
 
                         // collided right -> move right
-                        if (dotMaxX <= tempMaxX && dotMaxX >= tempMinX) {
-                            temp.Position = new CCPoint(temp.Position.X + offset, temp.Position.Y);
+                        if (dotMaxX <= otherMaxX && dotMaxX >= otherMinX) {
+                            other.Position = new CCPoint(other.Position.X + offset, other.Position.Y);
                         }
 
-                        float tempY = temp.Position.Y;
-                        float tempMinY = tempY - ((temp.BoundingBox.Size.Height / 2) + 5);
-                        float tempMaxY = tempY + ((temp.BoundingBox.Size.Height / 2) + 5);
+                        float otherY = other.Position.Y;
+                        float otherMinY = otherY - ((other.BoundingBox.Size.Height / 2) + 5);
+                        float otherMaxY = otherY + ((other.BoundingBox.Size.Height / 2) + 5);
                         float dotMinY = dot.Position.Y - ((dot.BoundingBox.Size.Height / 2) + 5);
                         float dotMaxY = dot.Position.Y + ((dot.BoundingBox.Size.Height / 2) + 5);
 
                         // collided top -> move up
-                        if (dotMaxY <= tempMaxY && dotMaxY >= tempMinY) {
-                            temp.Position = new CCPoint(temp.Position.X, temp.Position.Y + offset);
+                        if (dotMaxY <= otherMaxY && dotMaxY >= otherMinY) {
+                            other.Position = new CCPoint(other.Position.X, other.Position.Y + offset);
                         }
 
                         // collided bottom -> move down
-                        if (dotMinY >= tempMinY && dotMinY <= tempMaxY) {
-                            temp.Position = new CCPoint(temp.Position.X, temp.Position.Y - offset);
+                        if (dotMinY >= otherMinY && dotMinY <= otherMaxY) {
+                            other.Position = new CCPoint(other.Position.X, other.Position.Y - offset);
                         }
                     }
                 }
